@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class AudioInterval
+{
+    public float start;
+    public float end;
+}
