@@ -82,10 +82,7 @@ public class Player : MonoBehaviour
     private void CheckCurrentPositionState(Action onComplete)
     {
         //update last state when there is a new current state
-        if (currentPlayerPositionState != PlayerPositionState.StartingPosition)
-        {
-            lastPlayerPositionState = currentPlayerPositionState;
-        }
+        lastPlayerPositionState = currentPlayerPositionState;
 
 
         //Left piece is white and right piece is black
