@@ -31,7 +31,7 @@ static class Play
 
     public static string Do(params string[] commands) => Capture(() => Array.ForEach(commands, Program.Command));
 
-    static string Capture(Action action)
+    public static string Capture(Action action)
     {
         TextWriter before = Console.Out;
         var output = new StringWriter();
