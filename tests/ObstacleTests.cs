@@ -39,7 +39,7 @@ public class ObstacleTests
     public void AMagnetAtItsWallCrashesIntoARow()
     {
         Play.Game("Hard");
-        string output = Play.Do("Left", "wait 7.5", "look");
+        string output = Play.Do("Left", "wait 7", "look");
         Assert.Contains("Game is Over!", output);
         Assert.Contains("audio explosion_2", output);
         Assert.Contains("text \"YOU CRASHED\"", Play.Line(output, "LoseWhiteText"));
