@@ -13,7 +13,7 @@ namespace UnityStandIn
 {
     public static class Engine
     {
-        public const float DeltaTime = 0.02f;
+        internal const float DeltaTime = 0.02f;
         const double Epsilon = 1e-4;
 
         sealed class Routine

@@ -40,7 +40,7 @@ namespace UnityEngine
     {
         static readonly Vector3 gravity = new Vector3(0, -9.81f, 0);
         public bool isKinematic;
-        public Vector3 velocity;
+        Vector3 velocity;
 
         // A force over one physics step on a body of mass 1.
         public void AddForce(Vector3 force)
@@ -107,9 +107,9 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         float[] data;
-        public int channels { get; private set; }
+        int channels;
         public int frequency { get; private set; }
-        public int samples => data.Length / channels;
+        int samples => data.Length / channels;
         public float length => (float)samples / frequency;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
