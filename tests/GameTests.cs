@@ -83,6 +83,7 @@ public class GameTests
         Assert.Equal(2, Count(look, "Magnet1"));
         Assert.Contains("scale (0.84, 1)", Play.Line(look, "HealthBar"));
         Assert.Contains("audio magnetCrack", look);
+        Assert.Contains("audio magnetSlide silent", Play.Line(look, "SFX_Manager"));
         Assert.Contains("audio tension playing", Play.Line(look, "SFX_Manager"));
         Assert.Contains(new[] { look }.Concat(Enumerable.Range(0, 3).Select(_ => Play.Do("wait 0.02", "look"))),
             l => Play.At(l, "Main Camera") != (0f, 0f));
@@ -93,6 +94,8 @@ public class GameTests
 
         string output = Play.Do("Left", "wait 6", "look");
         Assert.Contains("Full health!", output);
+        Assert.Contains("audio magnetSlide playing", Play.Line(output, "SFX_Manager"));
+        Assert.Contains("audio tension silent", Play.Line(output, "SFX_Manager"));
         Assert.Equal(2, Count(output, "Magnet0"));
         Assert.Equal(0, Count(output, "Magnet3"));
         Assert.Null(Play.Line(output, "HealthBar"));
