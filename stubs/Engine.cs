@@ -89,7 +89,7 @@ namespace UnityStandIn
                 script.started = true;
                 Send(script, "Start");
             }
-            foreach (AudioSource source in objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<AudioSource>()).ToList())
+            foreach (AudioSource source in Active<AudioSource>())
                 source.Advance(DeltaTime);
             Physics();
             foreach (MonoBehaviour script in Scripts().ToList())
@@ -106,6 +106,8 @@ namespace UnityStandIn
                 if (!r.done && r.wait is WaitForEndOfFrame) Resume(r);
             routines.RemoveAll(r => r.done);
         }
+
+        static List<T> Active<T>() => objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToList();
 
         static IEnumerable<MonoBehaviour> Scripts() => objects.SelectMany(o => o.components.OfType<MonoBehaviour>());
 
@@ -267,11 +269,10 @@ namespace UnityStandIn
 
         static void Physics()
         {
-            foreach (Rigidbody body in objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Rigidbody>()).ToList())
+            foreach (Rigidbody body in Active<Rigidbody>())
                 body.Move(DeltaTime);
 
-            List<BoxCollider> colliders = objects.Where(o => o.activeInHierarchy)
-                .SelectMany(o => o.components.OfType<BoxCollider>()).Where(c => c.enabled).ToList();
+            List<BoxCollider> colliders = Active<BoxCollider>().Where(c => c.enabled).ToList();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)

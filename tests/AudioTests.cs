@@ -12,7 +12,7 @@ public class AudioTests
     static string BeatsFolder()
     {
         string folder = Directory.CreateTempSubdirectory("magnet-audio").FullName;
-        foreach (string wav in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Audio")))
+        foreach (string wav in Directory.GetFiles(Play.Audio))
             File.Copy(wav, Path.Combine(folder, Path.GetFileName(wav)));
         float[] beats = Enumerable.Range(0, 24000).Select(i => i % 4000 < 800 ? 0.9f * MathF.Sin(2 * MathF.PI * 250 * i / 8000) : 0).ToArray();
         foreach (string track in new[] { "Music1", "Music2" })

@@ -7,8 +7,8 @@ public class GameOverTests
     // Hard, with the left magnet sent to its wall: it crashes at about 6.6 s with a score of 8.
     static string Crash(int storedHighScore)
     {
-        Play.Boot(highScore: storedHighScore);
-        return Play.Do("Play", "Hard", "wait 0.02", "Left", "wait 7");
+        Play.Game("Hard", highScore: storedHighScore);
+        return Play.Do("Left", "wait 7");
     }
 
     [Fact]
@@ -32,7 +32,7 @@ public class GameOverTests
         // The menu button brings back scene 0 with the new high score, and so does a restart of the program.
         look = Play.Do("MenuWhite", "wait 0.02", "look");
         Assert.Contains("text \"HIGH SCORE\\n8\"", Play.Line(look, "HighScoreWhite"));
-        Example.Scenes.Boot(Path.Combine(System.AppContext.BaseDirectory, "Audio"));
+        Example.Scenes.Boot(Play.Audio);
         Assert.Contains("text \"HIGH SCORE\\n8\"", Play.Line(Play.Do("look"), "HighScoreBlack"));
     }
 

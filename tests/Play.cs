@@ -13,19 +13,20 @@ using Xunit;
 static class Play
 {
     public static readonly string Prefs = Path.Combine(Path.GetTempPath(), "magnet-tests-prefs.txt");
+    public static readonly string Audio = Path.Combine(AppContext.BaseDirectory, "Audio");
 
     public static string Boot(string audioFolder = null, int? highScore = null)
     {
         File.Delete(Prefs);
         Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", Prefs);
         if (highScore != null) PlayerPrefs.SetInt("PP_highScore", highScore.Value);
-        return Capture(() => Scenes.Boot(audioFolder ?? Path.Combine(AppContext.BaseDirectory, "Audio")));
+        return Capture(() => Scenes.Boot(audioFolder ?? Audio));
     }
 
     // A game scene at the given difficulty, after its first frame.
-    public static void Game(string difficulty, string audioFolder = null)
+    public static void Game(string difficulty, string audioFolder = null, int? highScore = null)
     {
-        Boot(audioFolder);
+        Boot(audioFolder, highScore);
         Do("Play", difficulty, "wait 0.02");
     }
 
