@@ -45,7 +45,7 @@ namespace Example
                 {
                     TMP_Text text => $" text \"{text.text.Replace("\n", "\\n")}\" {Shade(text.color)}",
                     CanvasGroup group => $" alpha {F(group.alpha)}{(group.blocksRaycasts ? "" : " no-clicks")}",
-                    MeshRenderer renderer => $" invert {F(renderer.material.GetFloat("_InverFactor"))}",
+                    MeshRenderer renderer => $" invert {F(renderer.material.GetFloat("_InvertFactor"))}",
                     Camera camera => $" size {F(camera.orthographicSize)}",
                     ParticleSystem particles => particles.isPlaying ? " sparks on" : " sparks off",
                     AudioSource audio => $" audio {audio.clip?.name} {(audio.isPlaying ? "playing" : "silent")} volume {F(audio.volume)} pitch {F(audio.pitch)}",

@@ -59,7 +59,7 @@ public class BackMusic : MonoBehaviour
         {
             // The level is divided by volume so beats trigger the same way at any volume; at
             // volume 0 it is divided by 1. Example: bin 0.4 at volume 0.5 gives 0.8 / 0.5 = 1.6.
-            if (spectrumData[i] * 2 > lvl)
+            if ((spectrumData[i] * 2) / (m_audioSource.volume == 0 ? 1 : m_audioSource.volume) > lvl)
                 lvl = (spectrumData[i] * 2) / (m_audioSource.volume == 0 ? 1 : m_audioSource.volume);
         }
 
@@ -84,7 +84,7 @@ public class BackMusic : MonoBehaviour
         float effectTime = zoomTime * (1 + (force * 0.4f));
 
         float rotTarget = Random.Range(-camMaxRotation, camMaxRotation);
-        float zoomTarget = mainCam.orthographicSize - (zoomForce * (force * 0.8f));
+        float zoomTarget = startZoom - (zoomForce * (force * 0.8f));
 
         while (t <= effectTime)
         {

@@ -9,6 +9,7 @@ public class CamShaker : MonoBehaviour
     [SerializeField] AnimationCurve curve;
 
     Transform cam;
+    Vector3 restPosition;
 
     public static CamShaker Instance;
 
@@ -16,19 +17,20 @@ public class CamShaker : MonoBehaviour
     {
         Instance = this;
         cam = Camera.main.transform;
+        restPosition = cam.localPosition;
     }
 
     public void Shake(int force)
     {
         // Each call starts its own coroutine, and overlapping shakes all write the camera
-        // position.
+        // position around the rest position taken at Awake.
         StartCoroutine(C_Shake(force));
     }
 
     IEnumerator C_Shake(int force)
     {
         float t = 0;
-        Vector3 startPos = cam.localPosition;
+        Vector3 startPos = restPosition;
         // Example: time 0.2 and force 2 give 0.4 s, with offsets up to move × 2.6.
         float effectTime = time * (1 + (force * 0.5f));
 

@@ -44,6 +44,7 @@ public class CustomAudio : MonoBehaviour
             if (isPaused)
             {
                 source.UnPause();
+                StartCoroutine(c_AudioVolume);
             }
             else
             {

@@ -57,8 +57,8 @@ public class CustomAudioClip
         int frequency = clip.frequency;
         float timeLength = stop - start;
         int samplesLength = (int) (frequency * timeLength);
-        AudioClip newClip = AudioClip.Create(clip.name + "-sub", samplesLength, 1, frequency, false);
-        float[] data = new float[samplesLength];
+        AudioClip newClip = AudioClip.Create(clip.name + "-sub", samplesLength, clip.channels, frequency, false);
+        float[] data = new float[samplesLength * clip.channels];
         clip.GetData(data, (int) (frequency * start));
         newClip.SetData(data, 0);
         return newClip;

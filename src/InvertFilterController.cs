@@ -45,7 +45,7 @@ public class InvertFilterController : MonoBehaviour {
             return;
 
         try {
-            m_Renderer.material.SetFloat("_InverFactor", factor);
+            m_Renderer.material.SetFloat("_InvertFactor", invertFactor);
         } catch (System.Exception) {
             Debug.LogError("Couldn't set _InvertFactor in material");
             throw;

@@ -393,7 +393,7 @@ public class Player : MonoBehaviour
                     thirHealthThreshold = false;
                 }
 
-                if (remainingHealth >= maxHealth * 0.08f && audioTreshold)
+                if (remainingHealth >= maxHealth * 0.08f * 3.5f && audioTreshold)
                 {
                     audioTreshold = false;
                 }

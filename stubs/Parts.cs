@@ -107,7 +107,7 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         float[] data;
-        int channels;
+        public int channels { get; private set; }
         public int frequency { get; private set; }
         int samples => data.Length / channels;
         public float length => (float)samples / frequency;

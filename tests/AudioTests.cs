@@ -8,18 +8,21 @@ using Xunit;
 
 public class AudioTests
 {
-    // The placeholder sounds, with both music tracks replaced by 3 s of loud beats: a 250 Hz tone for 0.1 s every 0.5 s.
-    static string BeatsFolder()
+    // The placeholder sounds, with the given tracks replaced by the given 8 kHz samples.
+    static string Folder(int channels, float[] samples, params string[] tracks)
     {
         string folder = Directory.CreateTempSubdirectory("magnet-audio").FullName;
         foreach (string wav in Directory.GetFiles(Play.Audio))
             File.Copy(wav, Path.Combine(folder, Path.GetFileName(wav)));
-        float[] beats = Enumerable.Range(0, 24000).Select(i => i % 4000 < 800 ? 0.9f * MathF.Sin(2 * MathF.PI * 250 * i / 8000) : 0).ToArray();
-        foreach (string track in new[] { "Music1", "Music2" })
-            using (var writer = new WaveFileWriter(Path.Combine(folder, track + ".wav"), new WaveFormat(8000, 16, 1)))
-                writer.WriteSamples(beats, 0, beats.Length);
+        foreach (string track in tracks)
+            using (var writer = new WaveFileWriter(Path.Combine(folder, track + ".wav"), new WaveFormat(8000, 16, channels)))
+                writer.WriteSamples(samples, 0, samples.Length);
         return folder;
     }
+
+    // Both music tracks as 3 s of loud beats: a 250 Hz tone for 0.1 s every 0.5 s.
+    static string BeatsFolder() => Folder(1,
+        Enumerable.Range(0, 24000).Select(i => i % 4000 < 800 ? 0.9f * MathF.Sin(2 * MathF.PI * 250 * i / 8000) : 0).ToArray(), "Music1", "Music2");
 
     // The times at which the camera's size leaves its rest of 5, over the given seconds.
     static List<float> ZoomStarts(float seconds)
@@ -80,11 +83,18 @@ public class AudioTests
     }
 
     [Fact]
-    public void IntervalsCutSubclipsOfTheirLengths()
+    public void IntervalsCutSubclipsOfTheirLengthsKeepingBothChannels()
     {
-        Play.Game("Easy");
+        // 1.2 s of stereo: the left channel holds half the time in seconds, the right its negative.
+        Play.Game("Easy", Folder(2, Enumerable.Range(0, 19200).Select(i => (i / 2) / 8000f * (i % 2 == 0 ? 0.5f : -0.5f)).ToArray(), "magnetCrack"));
         CustomAudioClip crack = SFX_Manager.Instance.audioClipsDic["magnetCrack"];
         Assert.EndsWith("-sub", crack.AudioClip.name);
-        Assert.Equal(new[] { 0.2f, 0.4f }, Play.Field<List<AudioClip>>(crack, "audioClips").Select(c => MathF.Round(c.length, 3)));
+        List<AudioClip> subclips = Play.Field<List<AudioClip>>(crack, "audioClips");
+        Assert.Equal(new[] { 0.2f, 0.4f }, subclips.Select(c => MathF.Round(c.length, 3)));
+        Assert.Equal(2, subclips[1].channels);
+        var last = new float[2];
+        subclips[1].GetData(last, 3199);
+        Assert.Equal(0.3f, last[0], 3);
+        Assert.Equal(-0.3f, last[1], 3);
     }
 }

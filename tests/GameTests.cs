@@ -87,6 +87,7 @@ public class GameTests
         Assert.Contains("audio tension playing", Play.Line(look, "SFX_Manager"));
         Assert.Contains(new[] { look }.Concat(Enumerable.Range(0, 3).Select(_ => Play.Do("wait 0.02", "look"))),
             l => Play.At(l, "Main Camera") != (0f, 0f));
+        CamShaker.Instance.Shake(2);
         Assert.Equal(2, Count(Play.Do("wait 1.3", "look"), "Magnet2"));
         look = Play.Do("wait 1.8", "look");
         Assert.Equal(2, Count(look, "Magnet3"));
@@ -96,6 +97,9 @@ public class GameTests
         Assert.Contains("Full health!", output);
         Assert.Contains("audio magnetSlide playing", Play.Line(output, "SFX_Manager"));
         Assert.Contains("audio tension silent", Play.Line(output, "SFX_Manager"));
+        UnityEngine.AudioSource slide = SFX_Manager.Instance.audios.Single(a => a.Data.iD == "magnetSlide").source;
+        Assert.Equal(1 - 0.5f * slide.time / slide.clip.length, slide.volume, 2);
+        Assert.Equal(new UnityEngine.Vector3(0, 0, -10), UnityEngine.Camera.main.transform.localPosition);
         Assert.Equal(2, Count(output, "Magnet0"));
         Assert.Equal(0, Count(output, "Magnet3"));
         Assert.Null(Play.Line(output, "HealthBar"));
