@@ -59,8 +59,9 @@ public class BackMusic : MonoBehaviour
         {
             // The level is divided by volume so beats trigger the same way at any volume; at
             // volume 0 it is divided by 1. Example: bin 0.4 at volume 0.5 gives 0.8 / 0.5 = 1.6.
-            if ((spectrumData[i] * 2) / (m_audioSource.volume == 0 ? 1 : m_audioSource.volume) > lvl)
-                lvl = (spectrumData[i] * 2) / (m_audioSource.volume == 0 ? 1 : m_audioSource.volume);
+            float bin = (spectrumData[i] * 2) / (m_audioSource.volume == 0 ? 1 : m_audioSource.volume);
+            if (bin > lvl)
+                lvl = bin;
         }
 
         if(lvl > 1.3f && !inCD)
