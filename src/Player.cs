@@ -21,12 +21,12 @@ public class Player : MonoBehaviour
 
     private bool firstHealthThreshold;
     private bool secondHealthThreshold;
-    private bool thirHealthThreshold;
+    private bool thirdHealthThreshold;
     private bool healthIsChanging;
 
     private float initialHealthbarXScale;
 
-    private IEnumerator currentCorroutine;
+    private IEnumerator currentCoroutine;
 
     public PlayerPositionState CurrentPlayerPositionState => currentPlayerPositionState;
 
@@ -45,9 +45,9 @@ public class Player : MonoBehaviour
         initialHealthbarXScale = healthBar.transform.localScale.x;
 
         sparksSound = CustomAudio.Play("magnetSlide", true, 0f);
-        tesionSound = CustomAudio.Play("tension", true, 0f);
+        tensionSound = CustomAudio.Play("tension", true, 0f);
 
-        tesionSound.Pause();
+        tensionSound.Pause();
 
         CheckCurrentPositionState(null);
     }
@@ -90,13 +90,13 @@ public class Player : MonoBehaviour
         {
             currentPlayerPositionState = PlayerPositionState.StartingPosition;
 
-            if (currentCorroutine != null)
+            if (currentCoroutine != null)
             {
-                StopCoroutine(currentCorroutine);
+                StopCoroutine(currentCoroutine);
             }
 
-            currentCorroutine = C_StartHealingLife();
-            StartCoroutine(currentCorroutine);
+            currentCoroutine = C_StartHealingLife();
+            StartCoroutine(currentCoroutine);
         }
 
         //Left piece is white and right piece is white
@@ -104,13 +104,13 @@ public class Player : MonoBehaviour
         {
             currentPlayerPositionState = PlayerPositionState.RightPosition;
 
-            if (currentCorroutine != null)
+            if (currentCoroutine != null)
             {
-                StopCoroutine(currentCorroutine);
+                StopCoroutine(currentCoroutine);
             }
 
-            currentCorroutine = C_StartHealingLife();
-            StartCoroutine(currentCorroutine);
+            currentCoroutine = C_StartHealingLife();
+            StartCoroutine(currentCoroutine);
         }
 
         //Left piece is black and right piece is black
@@ -118,13 +118,13 @@ public class Player : MonoBehaviour
         {
             currentPlayerPositionState = PlayerPositionState.LeftPosition;
 
-            if (currentCorroutine != null)
+            if (currentCoroutine != null)
             {
-                StopCoroutine(currentCorroutine);
+                StopCoroutine(currentCoroutine);
             }
 
-            currentCorroutine = C_StartHealingLife();
-            StartCoroutine(currentCorroutine);
+            currentCoroutine = C_StartHealingLife();
+            StartCoroutine(currentCoroutine);
         }
 
         //Left piece is black and right piece is white
@@ -134,14 +134,14 @@ public class Player : MonoBehaviour
         }
 
         //Move player position
-        MovePLayer(onComplete);
+        MovePlayer(onComplete);
     }
 
     /// <summary>
     /// Moves the player based on the last and current position state.
     /// </summary>
     /// <param name="onComplete">Optional callback to be invoked when the movement is complete.</param>
-    private void MovePLayer(Action onComplete = null)
+    private void MovePlayer(Action onComplete = null)
     {
         //From starting position to left side
         if (lastPlayerPositionState == PlayerPositionState.StartingPosition &&
@@ -190,13 +190,13 @@ public class Player : MonoBehaviour
             leftPieceMovementBehaviour?.HomeToCenter(true, null);
             rightPieceMovementBehaviour?.WallToCenter(false, onComplete);
 
-            if (currentCorroutine != null)
+            if (currentCoroutine != null)
             {
-                StopCoroutine(currentCorroutine);
+                StopCoroutine(currentCoroutine);
             }
 
-            currentCorroutine = C_StartLosingLife();
-            StartCoroutine(currentCorroutine);
+            currentCoroutine = C_StartLosingLife();
+            StartCoroutine(currentCoroutine);
             
             sparksSound.Pause();
             CustomAudio.Play("magnetMove", false, 0);
@@ -209,13 +209,13 @@ public class Player : MonoBehaviour
             leftPieceMovementBehaviour?.WallToCenter(false, null);
             rightPieceMovementBehaviour?.HomeToCenter(true, onComplete);
 
-            if (currentCorroutine != null)
+            if (currentCoroutine != null)
             {
-                StopCoroutine(currentCorroutine);
+                StopCoroutine(currentCoroutine);
             }
 
-            currentCorroutine = C_StartLosingLife();
-            StartCoroutine(currentCorroutine);
+            currentCoroutine = C_StartLosingLife();
+            StartCoroutine(currentCoroutine);
             
             sparksSound.Pause();
             CustomAudio.Play("magnetMove", false, 0);
@@ -254,8 +254,8 @@ public class Player : MonoBehaviour
 
 
     private CustomAudio sparksSound;
-    private CustomAudio tesionSound;
-    private bool audioTreshold;
+    private CustomAudio tensionSound;
+    private bool audioThreshold;
 
     /// <summary>
     /// Coroutine that starts decreasing the player's life gradually.
@@ -263,7 +263,7 @@ public class Player : MonoBehaviour
     /// <returns>IEnumerator for the coroutine.</returns>
     private IEnumerator C_StartLosingLife()
     {
-        tesionSound.Play(true, 0);
+        tensionSound.Play(true, 0);
         while (remainingHealth > 0)
         {
             //wait for game to restart
@@ -300,25 +300,25 @@ public class Player : MonoBehaviour
                 }
 
                 //25%
-                if (remainingHealth <= maxHealth * 0.25 && !thirHealthThreshold)
+                if (remainingHealth <= maxHealth * 0.25 && !thirdHealthThreshold)
                 {
                     CustomAudio.Play("magnetCrack", false, 0f);
                     leftPieceMovementBehaviour.SetMagnetState(3);
                     rightPieceMovementBehaviour.SetMagnetState(3);
                     CamShaker.Instance.Shake(3);
-                    thirHealthThreshold = true;
+                    thirdHealthThreshold = true;
                 }
 
-                if (remainingHealth <= maxHealth * 0.08f * 3.5f && !audioTreshold)
+                if (remainingHealth <= maxHealth * 0.08f * 3.5f && !audioThreshold)
                 {
                     CustomAudio.Play("anticipation", false, 0f);
-                    audioTreshold = true;
+                    audioThreshold = true;
                 }
                 
                 //Avoid getting a negative life value
                 if (remainingHealth <= 0)
                 {
-                    tesionSound.Pause();
+                    tensionSound.Pause();
                     CustomAudio.Play("explosion_1", false, 0f);
                     remainingHealth = 0;
                     healthIsChanging = false;
@@ -344,7 +344,7 @@ public class Player : MonoBehaviour
     /// </returns>
     private IEnumerator C_StartHealingLife()
     {
-        tesionSound.Pause();
+        tensionSound.Pause();
         while (remainingHealth > 0 && remainingHealth < maxHealth)
         {
             //wait for game to restart
@@ -386,16 +386,16 @@ public class Player : MonoBehaviour
                 }
 
                 //25%
-                if (remainingHealth >= maxHealth * 0.25f && thirHealthThreshold)
+                if (remainingHealth >= maxHealth * 0.25f && thirdHealthThreshold)
                 {
                     leftPieceMovementBehaviour.SetMagnetState(2);
                     rightPieceMovementBehaviour.SetMagnetState(2);
-                    thirHealthThreshold = false;
+                    thirdHealthThreshold = false;
                 }
 
-                if (remainingHealth >= maxHealth * 0.08f * 3.5f && audioTreshold)
+                if (remainingHealth >= maxHealth * 0.08f * 3.5f && audioThreshold)
                 {
-                    audioTreshold = false;
+                    audioThreshold = false;
                 }
                 
                 yield return null;
