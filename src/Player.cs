@@ -416,9 +416,7 @@ public class Player : MonoBehaviour
 
         healthBar.SetActive(true);
 
-        float x = remainingHealth / maxHealth;
-        float newScaleX = initialHealthbarXScale *
-                          x;
+        float newScaleX = initialHealthbarXScale * (remainingHealth / maxHealth);
 
         healthBar.transform.localScale = new Vector3(newScaleX, healthBar.transform.localScale.y,
             healthBar.transform.localScale.z);
