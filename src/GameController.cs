@@ -21,14 +21,14 @@ public class GameController : MonoBehaviour {
 
     private Vector3 leftWallPos;
     private Vector3 rightWallPos;
-    private Vector3 bottonWallPos;
+    private Vector3 bottomWallPos;
     private Vector3 topWallPos;
 
     private float score;
 
     public Vector3 LeftWallPos => leftWallPos;
     public Vector3 RightWallPos => rightWallPos;
-    public Vector3 BottonWallPos => bottonWallPos;
+    public Vector3 BottomWallPos => bottomWallPos;
     public Vector3 TopWallPos => topWallPos;
 
     public bool IsPlaying { get; set; }
@@ -73,12 +73,12 @@ public class GameController : MonoBehaviour {
     private void InitWalls() {
         leftWallPos = new Vector3(0, 0, 0);
         rightWallPos = new Vector3(0, 0, 0);
-        bottonWallPos = new Vector3(0, 0, 0);
+        bottomWallPos = new Vector3(0, 0, 0);
         topWallPos = new Vector3(0, 0, 0);
 
         RectTransformUtility.ScreenPointToWorldPointInRectangle(rect, new Vector2(0, Camera.main.pixelHeight / 2), Camera.main, out leftWallPos);
         RectTransformUtility.ScreenPointToWorldPointInRectangle(rect, new Vector2(Camera.main.pixelWidth, Camera.main.pixelHeight / 2), Camera.main, out rightWallPos);
-        RectTransformUtility.ScreenPointToWorldPointInRectangle(rect, new Vector2(Camera.main.pixelWidth / 2, 0), Camera.main, out bottonWallPos);
+        RectTransformUtility.ScreenPointToWorldPointInRectangle(rect, new Vector2(Camera.main.pixelWidth / 2, 0), Camera.main, out bottomWallPos);
         RectTransformUtility.ScreenPointToWorldPointInRectangle(rect, new Vector2(Camera.main.pixelWidth / 2, Camera.main.pixelHeight), Camera.main, out topWallPos);
 
         leftWallRoot.transform.position = new Vector3(leftWallPos.x, 0, 0);
@@ -87,7 +87,7 @@ public class GameController : MonoBehaviour {
 
     private IEnumerator C_StartSpawner() {
         yield return new WaitForSeconds(5f);
-        spawner.StartSpanwer();
+        spawner.StartSpawner();
     }
 
     private void SwitchSide(Side side) {

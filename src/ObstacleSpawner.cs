@@ -12,7 +12,7 @@ public class ObstacleSpawner : MonoBehaviour
     /// <summary>
     /// Starts the obstacle spawner by setting its initial position, enabling spawning, and spawning an initial object.
     /// </summary>
-    public void StartSpanwer()
+    public void StartSpawner()
     {
         transform.position = new Vector3(0, GameController.Instance.TopWallPos.y, transform.position.z);
         canSpawn = true;
