@@ -14,8 +14,8 @@ public class GameManager : MonoBehaviour {
         }
     }
 
-    public float GameVelocity => DificultyVelocity();
-    public float GamePointsMultiplier => DificultyPoints();
+    public float GameVelocity => DifficultyVelocity();
+    public float GamePointsMultiplier => DifficultyPoints();
 
     public int HighScore {
         get {
@@ -36,7 +36,7 @@ public class GameManager : MonoBehaviour {
         DontDestroyOnLoad(gameObject);
     }
 
-    private float DificultyVelocity() {
+    private float DifficultyVelocity() {
         switch (GameDifficulty) {
             case GameDifficulty.Easy: return 1;
             case GameDifficulty.Medium: return 2.5f;
@@ -46,7 +46,7 @@ public class GameManager : MonoBehaviour {
         }
     }
 
-    private float DificultyPoints() {
+    private float DifficultyPoints() {
         switch (GameDifficulty) {
             case GameDifficulty.Easy: return 0.25f;
             case GameDifficulty.Medium: return 1;
