@@ -5,7 +5,7 @@ public class WallMovement : MonoBehaviour
     [SerializeField]
     float vel;
 
-    float magicNumber = 7.41888f;
+    float wallHeight = 7.41888f;
 
     [SerializeField]
     Transform nextWall;
@@ -19,7 +19,7 @@ public class WallMovement : MonoBehaviour
     {
         if(transform.position.y <= -15)
         {
-            transform.position = new Vector3(transform.position.x , nextWall.position.y + magicNumber, transform.position.z);
+            transform.position = new Vector3(transform.position.x , nextWall.position.y + wallHeight, transform.position.z);
         }
 
         transform.position -= new Vector3(0, 1, 0) * vel * Time.deltaTime;
