@@ -375,7 +375,7 @@ public class MagnetMovements : MonoBehaviour
 
         // The direction is picked once, so the rotation drifts one way for the whole shake.
         // Example: at magnetState 1 it moves 0.025–0.15° per frame, with no limit.
-        int turndirection = Random.Range(0, 2);
+        int turnDirection = Random.Range(0, 2);
 
         while (shaking)
         {
@@ -387,7 +387,7 @@ public class MagnetMovements : MonoBehaviour
             if (newShake.y < startPosition.y + shakerTolerance && newShake.y > startPosition.y - shakerTolerance)
                 position.y = newShake.y;
 
-            if (turndirection == 0)
+            if (turnDirection == 0)
                 rotation.z += Random.Range(0.05f, 0.3f) * (magnetState * 0.5f);
             else
                 rotation.z -= Random.Range(0.05f, 0.3f) * (magnetState * 0.5f);
