@@ -43,7 +43,7 @@ public class SFX_Manager : MonoBehaviour
             audios.Add(audio);
 
             return audio;
-        };
+        }
 
         Debug.LogError("There is no audio with ID: " + audioID, this);
         return null;
