@@ -85,7 +85,7 @@ namespace UnityStandIn
             time += DeltaTime;
             foreach (MonoBehaviour script in Scripts().Where(s => !s.started).ToList())
             {
-                if (!Live(script) || script.started) continue;
+                if (!Live(script)) continue;
                 script.started = true;
                 Send(script, "Start");
             }

@@ -221,7 +221,7 @@ namespace UnityEngine.SceneManagement
         public int buildIndex { get; internal set; }
     }
 
-    // A load takes effect at the end of the frame.
+    // A load takes effect at the start of the next frame.
     public static class SceneManager
     {
         public static void LoadScene(string sceneName) => Engine.LoadScene(sceneName);
